@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// チュートリアルのデータ
+/// </summary>
+public class TutorialData
+{
+}
