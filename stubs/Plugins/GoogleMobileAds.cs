@@ -1,0 +1,143 @@
+// Stand-in for the Google Mobile Ads plug-in, an ad service that is not rebuilt: it serves blank
+// ads. LoadAd raises OnAdLoaded (or OnAdFailedToLoad while a test sets AdService.LoadError),
+// IsLoaded holds until Show, and Show prints that an ad was shown and raises the events a shown ad
+// raises.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public static class AdService
+    {
+        /// <summary>
+        /// When set (by a test), every load fails with this message.
+        /// </summary>
+        public static string LoadError;
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class Reward : EventArgs
+    {
+    }
+
+    public class CustomNativeEventArgs : EventArgs
+    {
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public class AdRequest
+    {
+        public List<string> TestDevices { get; private set; }
+
+        public class Builder
+        {
+            private readonly List<string> testDevices = new List<string>();
+
+            public Builder AddTestDevice(string deviceId)
+            {
+                testDevices.Add(deviceId);
+                return this;
+            }
+
+            public AdRequest Build()
+            {
+                return new AdRequest { TestDevices = testDevices };
+            }
+        }
+    }
+
+    public abstract class BlankAd
+    {
+        private bool loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        protected void Load()
+        {
+            if (AdService.LoadError != null)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = AdService.LoadError });
+                return;
+            }
+            loaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            Console.WriteLine("Ad shown: " + GetType().Name);
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Shown();
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void Shown()
+        {
+        }
+    }
+
+    public class BannerView : BlankAd
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
+        }
+    }
+
+    public class InterstitialAd : BlankAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
+        }
+    }
+
+    public class RewardBasedVideoAd : BlankAd
+    {
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
+        public event EventHandler<EventArgs> OnAdStarted;
+        public event EventHandler<Reward> OnAdRewarded;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            Load();
+        }
+
+        protected override void Shown()
+        {
+            OnAdStarted?.Invoke(this, EventArgs.Empty);
+            OnAdRewarded?.Invoke(this, new Reward());
+        }
+    }
+}
