@@ -117,6 +117,11 @@ public class GameData
                 pointCatchCount++;
                 int score = 5;
                 AddScore(score);
+                // 一定回数ごとに広告表示を通知
+                if (pointCatchCount % Setting.ItemCatchInterstitialCount == 0)
+                {
+                    OnDisplayAd.Invoke();
+                }
                 break;
             }
         }
