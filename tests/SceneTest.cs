@@ -123,7 +123,7 @@ public abstract class SceneTest : IDisposable
     /// </summary>
     protected static void CatchOne()
     {
-        while (Points().Length == 0)
+        for (int i = 0; i < 5 && Points().Length == 0; i++)
         {
             Wait(1f);
         }

@@ -3,7 +3,6 @@
 // IsLoaded holds until Show, and Show prints that an ad was shown and raises the events a shown ad
 // raises.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -35,21 +34,16 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        public List<string> TestDevices { get; private set; }
-
         public class Builder
         {
-            private readonly List<string> testDevices = new List<string>();
-
             public Builder AddTestDevice(string deviceId)
             {
-                testDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest { TestDevices = testDevices };
+                return new AdRequest();
             }
         }
     }

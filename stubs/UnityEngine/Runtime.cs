@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get { return (float)Engine.now; } }
     }
 
     public static class Input
