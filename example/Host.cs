@@ -97,9 +97,10 @@ public static class Host
                     if (!Click(words[1])) output.WriteLine("click: nothing to tap at " + words[1]);
                     break;
                 case "swipe":
-                    var scroll = Find(words[1]);
-                    if (scroll == null || scroll.GetComponent<ScrollRect>() == null) output.WriteLine("swipe: no scroll view at " + words[1]);
-                    else Engine.Swipe(scroll.GetComponent<ScrollRect>(), float.Parse(words[2], CultureInfo.InvariantCulture));
+                    var found = Find(words[1]);
+                    var scroll = found == null ? null : found.GetComponent<ScrollRect>();
+                    if (scroll == null) output.WriteLine("swipe: no scroll view at " + words[1]);
+                    else Engine.Swipe(scroll, float.Parse(words[2], CultureInfo.InvariantCulture));
                     break;
                 case "pause":
                     Engine.Pause(true);

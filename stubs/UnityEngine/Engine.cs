@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static bool loading;
         internal static bool sceneRequested;
         internal static bool mouseUp;
-        internal static double now;
+        private static double now;
         private static bool mouseUpPending;
         private static int frameCount;
         private static Action sceneBuilder;
