@@ -57,7 +57,7 @@ public class AdManager : MonoBehaviour
         rewardBasedVideo = RewardBasedVideoAd.Instance;
 
         // The rewarded video object is a shared singleton, so its handlers are added again each
-        // time this Start runs.
+        // time this Start runs, and removed in OnDestroy.
         rewardBasedVideo.OnAdStarted += RewardBasedVideo_OnAdStarted;
         rewardBasedVideo.OnAdRewarded += RewardBasedVideo_OnAdRewarded;
         rewardBasedVideo.OnAdOpening += RewardBasedVideo_OnAdOpening;
@@ -68,6 +68,21 @@ public class AdManager : MonoBehaviour
         RequestBanner();
         RequestInterstitial();
         RequestRewardBasedVideo();
+    }
+
+    /// <summary>
+    /// The banner leaves the screen and the shared rewarded video stops calling this manager.
+    /// </summary>
+    void OnDestroy()
+    {
+        banner.Destroy();
+
+        rewardBasedVideo.OnAdStarted -= RewardBasedVideo_OnAdStarted;
+        rewardBasedVideo.OnAdRewarded -= RewardBasedVideo_OnAdRewarded;
+        rewardBasedVideo.OnAdOpening -= RewardBasedVideo_OnAdOpening;
+        rewardBasedVideo.OnAdLeavingApplication -= RewardBasedVideo_OnAdLeavingApplication;
+        rewardBasedVideo.OnAdClosed -= RewardBasedVideo_OnAdClosed;
+        rewardBasedVideo.OnAdFailedToLoad -= RewardBasedVideo_OnAdFailedToLoad;
     }
 
     /// <summary>
@@ -195,12 +210,22 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// An interstitial can be shown once per load, so a new one is requested as soon as this one
-    /// closes.
+    /// An interstitial can be shown only once, so it is replaced by a new one, which is requested
+    /// as soon as this one closes.
     /// </summary>
     void Interstitial_OnAdClosed(object sender, EventArgs e)
     {
         UnityEngine.Debug.Log("Interstitial_OnAdClosed");
+        // 使い切りのため作り直す
+        interstitial.Destroy();
+        interstitial = new InterstitialAd(adInterstitialUnitId);
+
+        interstitial.OnAdLoaded += Interstitial_OnAdLoaded;
+        interstitial.OnAdOpening += Interstitial_OnAdOpening;
+        interstitial.OnAdFailedToLoad += Interstitial_OnAdFailedToLoad;
+        interstitial.OnAdLeavingApplication += Interstitial_OnAdLeavingApplication;
+        interstitial.OnAdClosed += Interstitial_OnAdClosed;
+
         // 再読み込み
         RequestInterstitial();
     }

@@ -50,10 +50,10 @@ public class GameData
         PlayerPrefs.SetInt("PP_LEVEL_0", 1);
         PlayerPrefs.Save();
 
-        // LoadData runs before the recover timer is set, so offline recovery in UpdateLoveItem
-        // sees a timer of 0 and the first elapsed step grants an item at once.
-        LoadData();
+        // The recover timer is set before LoadData, so offline recovery in UpdateLoveItem counts
+        // the time away down from a full 180 seconds.
         this.LoveItemRecoverTime = 180f;
+        LoadData();
     }
 
     /// <summary>

@@ -155,9 +155,9 @@ public class GameSystem : MonoBehaviour
     {
         ResourceRequest rr = Resources.LoadAsync(path);
         yield return rr;
-        // isDone is already true after the yield; a missing asset arrives as null, and the
-        // callback still runs.
-        if (rr.isDone) {
+        // isDone is already true after the yield; a missing asset arrives as null, and then the
+        // callback is skipped and a warning is logged.
+        if (rr.isDone && rr.asset) {
 
             callback.Invoke(rr.asset);
 

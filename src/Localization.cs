@@ -71,9 +71,9 @@ public class Localization : MonoBehaviour
             if (line == null)
                 break;
 
-            // One pair per line, split at commas; a line with no comma throws on keys[1], and a
-            // repeated key throws on Add.
-            var keys = line.Split (',');	// 左項がキー、右項が值
+            // One pair per line, split at the first comma; a line with no comma throws on keys[1],
+            // and a repeated key throws on Add.
+            var keys = line.Split (new char[] { ',' }, 2);	// 左項がキー、右項が值
             keywordMap.Add(keys[0], keys[1]);
         }
     }

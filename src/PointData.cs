@@ -30,7 +30,7 @@ public class PointData
     {
         Vector3 distPosition =
             this.Position +
-            new Vector2(UnityEngine.Random.Range(-5, 5) * AREA_MOVE, UnityEngine.Random.Range(-5, 5) * AREA_MOVE);
+            new Vector2(UnityEngine.Random.Range(-5, 6) * AREA_MOVE, UnityEngine.Random.Range(-5, 6) * AREA_MOVE);
 
         if (Mathf.Abs(distPosition.x) > AREA_WIDTH ||
             Mathf.Abs(distPosition.y) > AREA_HEIGHT)

@@ -59,9 +59,12 @@ public class ViewManager : MonoBehaviour
         }
         else
         {
-            // An unknown name leaves no current screen, so the next normal load hides nothing
-            // first.
-            currentCtrl = null; //< Modalを表示させて標準のを非表示にした際にcurrentCtrlがないままになるため
+            // An unknown name in a normal load leaves no current screen, since it was hidden above;
+            // an overlay keeps the current one.
+            if (!additive)
+            {
+                currentCtrl = null; //< Modalを表示させて標準のを非表示にした際にcurrentCtrlがないままになるため
+            }
             Debug.LogWarning("ViewName is not exist. viewName : " + viewName);
         }
     }

@@ -75,6 +75,8 @@ public class JobTests : SceneTest
         Assert.Contains("Ad shown: InterstitialAd", Output);
         Assert.Contains("Interstitial_OnAdClosed", Output);
         Assert.Equal(2, Count("Interstitial_OnAdLoaded"));
+        Click("TitleView/Button_Ad");
+        Assert.Equal(2, Count("Ad shown: InterstitialAd"));
         Click("TitleView/Button_AdReward");
         Assert.Contains("Ad shown: RewardBasedVideoAd", Output);
         Assert.Contains("RewardBasedVideo_OnAdRewarded", Output);
@@ -440,7 +442,8 @@ public class JobTests : SceneTest
         PlayerPrefs.SetString("PP_TICKS", (DateTime.UtcNow.Ticks - TimeSpan.TicksPerSecond * 11).ToString());
         Start();
         Assert.Equal(5, GameData.Instance.Points.Count(p => p != null));
-        Assert.Equal(3, GameData.Instance.LoveItem);
+        Assert.Equal(2, GameData.Instance.LoveItem);
+        Assert.Equal(169f, GameData.Instance.LoveItemRecoverTime);
         Assert.Equal(10, GameData.Instance.TotalScore);
         Play();
         Assert.Equal(6, Points().Length);

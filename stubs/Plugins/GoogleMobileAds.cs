@@ -1,7 +1,7 @@
 // Stand-in for the Google Mobile Ads plug-in, an ad service that is not rebuilt: it serves blank
 // ads. LoadAd raises OnAdLoaded (or OnAdFailedToLoad while a test sets AdService.LoadError),
 // IsLoaded holds until Show, and Show prints that an ad was shown and raises the events a shown ad
-// raises.
+// raises. An interstitial is used once: after it was shown, its loads fail.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -58,11 +58,12 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        protected void Load()
+        protected void Load(string error = null)
         {
-            if (AdService.LoadError != null)
+            error = error ?? AdService.LoadError;
+            if (error != null)
             {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = AdService.LoadError });
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = error });
                 return;
             }
             loaded = true;
@@ -90,6 +91,11 @@ namespace GoogleMobileAds.Api
         protected virtual void Shown()
         {
         }
+
+        public void Destroy()
+        {
+            loaded = false;
+        }
     }
 
     public class BannerView : BlankAd
@@ -106,13 +112,20 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd : BlankAd
     {
+        private bool shown;
+
         public InterstitialAd(string adUnitId)
         {
         }
 
         public void LoadAd(AdRequest request)
         {
-            Load();
+            Load(shown ? "This interstitial was shown already; make a new one" : null);
+        }
+
+        protected override void Shown()
+        {
+            shown = true;
         }
     }
 
