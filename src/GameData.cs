@@ -160,6 +160,11 @@ public class GameData
 		// Integer seconds are divided as float and rounded, so 12 seconds gives 2 and 13 gives 3.
 		int append = Mathf.RoundToInt(sec / (5f));
         count = Mathf.Min(count + append, points.Length);
+        // On resume the points still held are part of the saved count.
+        foreach (PointData p in points)
+        {
+            if (p != null) count--;
+        }
         for (int i = 0; i < count; i++)
         {
             CreatePoint();

@@ -434,6 +434,7 @@ public class JobTests : SceneTest
         Assert.Equal(2, PlayerPrefs.GetInt("PP_LOVE_COUNT"));
         Assert.Equal(10, PlayerPrefs.GetInt("PP_TOTAL_SCORE"));
         Engine.Pause(false);
+        Assert.Equal(4, GameData.Instance.Points.Count(p => p != null));
         Assert.Equal(GameData.Instance.Points.Count(p => p != null), Points().Length);
         Engine.Quit();
         Assert.Equal(2, PlayerPrefs.GetInt("PP_LOVE_COUNT"));
