@@ -285,6 +285,7 @@ public class GameData
 		IsOpening = false;
 		TotalScore = 0;
 		Level = 0;
+        PlayerPrefs.SetInt(PP_OPENING, 0);
         PlayerPrefs.SetInt(PP_TOTAL_SCORE, TotalScore);
         PlayerPrefs.SetInt(PP_LEVEL, Level);
         PlayerPrefs.Save();

@@ -264,6 +264,9 @@ public class JobTests : SceneTest
         Assert.Equal("bg_0", TextureOf("PlayView/{Background}"));
         Assert.StartsWith("c0_", TextureOf("PlayView/{Character}"));
         Assert.Equal("0 / 50", TextOf("PlayView/{Score}"));
+        Start();
+        Click("TitleView/Button_Screen");
+        Assert.True(Shown("OpeningView"));
     }
 
     [Fact]
