@@ -192,7 +192,6 @@ public class Character : MonoBehaviour
         // synchronously; otherwise the preloaded ones are swapped in and the old ones unloaded.
         if (nextGraphics[nextGraphics.Length-1] == null) {
             for (int i = 0; i < GRAPHIC_MAX; i++) {
-                currentGraphics[i] = Resources.Load (basePath + i);
                 currentGraphics[i] = Resources.Load(basePath + i);
             }
         }
