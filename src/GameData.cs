@@ -224,10 +224,10 @@ public class GameData
     private long CalcProcessSecondsFromLast()
     {
         long diffTicks = 0;
-        string nowTicks = PlayerPrefs.GetString(PP_TICKS, null);
-        if (!string.IsNullOrEmpty(nowTicks))
+        string savedTicks = PlayerPrefs.GetString(PP_TICKS, null);
+        if (!string.IsNullOrEmpty(savedTicks))
         {
-            long lastClosed = long.Parse(nowTicks);
+            long lastClosed = long.Parse(savedTicks);
             diffTicks = DateTime.UtcNow.Ticks - lastClosed;
 			// Integer division drops the part of a second.
 			diffTicks = diffTicks / TimeSpan.TicksPerSecond;

@@ -12,7 +12,7 @@ public class OpeningCtrl : BaseCtrl
 {
 	private Text content;
 	private bool scrolling;
-	private float viewportHeight;
+	private float scrollOffset;
 	private float contentHeight;
 	private bool isOpening;
 	private GameObject dialogFinishTarget;
@@ -40,12 +40,12 @@ public class OpeningCtrl : BaseCtrl
 
 		// The text rises at 128 units per second, starting at minus the viewport height so it
 		// enters from the bottom.
-		viewportHeight += Time.deltaTime * 128f;
-		content.rectTransform.anchoredPosition = new Vector2(0, viewportHeight);
+		scrollOffset += Time.deltaTime * 128f;
+		content.rectTransform.anchoredPosition = new Vector2(0, scrollOffset);
 		contentHeight = content.rectTransform.rect.height;
 		// Scrolling ends once the bottom edge has moved past, which is when the offset reaches the
 		// text height.
-		if (viewportHeight >= contentHeight)
+		if (scrollOffset >= contentHeight)
 		{
 			scrolling = false;
 			
@@ -59,10 +59,10 @@ public class OpeningCtrl : BaseCtrl
 		var textAsset = Resources.Load<TextAsset>(path);
 		var parser = new ScenarioParser(textAsset.text);
 		
-		viewportHeight = -this.GetBindingObject<RectTransform>("Viewport").rect.height;
+		scrollOffset = -this.GetBindingObject<RectTransform>("Viewport").rect.height;
 		content = this.GetBindingObject<Text>("Content");
 		content.text = parser.Content;
-		content.rectTransform.anchoredPosition = new Vector2(0, viewportHeight);
+		content.rectTransform.anchoredPosition = new Vector2(0, scrollOffset);
 
 		Resources.UnloadAsset(textAsset);
 

@@ -76,14 +76,14 @@ public class PlayCtrl : BaseCtrl
         // template's scale.
         this.baseItemScale = this.pointTemplate.transform.localScale.x;
         // データ更新イベントを追加
-        var data_ = GameData.Instance;
+        var gameData = GameData.Instance;
         // Each subscription has a matching removal in OnDeactive; keep the two lists in step or
         // handlers fire more than once.
-        data_.OnUpdateScore += this.Data_OnUpdateScore;
-        data_.OnLevelUp += this.GameData_Instance_OnLevelUp;
-        data_.OnSelectEnding += this.Data_OnSelectEnding;
-        data_.OnGameClear += this.GameData_OnGameClear;
-        data_.OnDisplayAd += this.GameData_OnDisplayAd;
+        gameData.OnUpdateScore += this.Data_OnUpdateScore;
+        gameData.OnLevelUp += this.GameData_Instance_OnLevelUp;
+        gameData.OnSelectEnding += this.Data_OnSelectEnding;
+        gameData.OnGameClear += this.GameData_OnGameClear;
+        gameData.OnDisplayAd += this.GameData_OnDisplayAd;
         // 定期的に初期化
         base.InvokeRepeating("UpdateObjectPositions", UPDATE_OBJECT_POSITION_SECS, UPDATE_OBJECT_POSITION_SECS);
         // 最初に実行
@@ -109,12 +109,12 @@ public class PlayCtrl : BaseCtrl
     private void OnDeactive()
     {
         // データ更新イベントを破棄
-        var data_ = GameData.Instance;
-        data_.OnUpdateScore -= this.Data_OnUpdateScore;
-        data_.OnLevelUp -= this.GameData_Instance_OnLevelUp;
-        data_.OnSelectEnding -= this.Data_OnSelectEnding;
-        data_.OnGameClear -= this.GameData_OnGameClear;
-        data_.OnDisplayAd -= this.GameData_OnDisplayAd;
+        var gameData = GameData.Instance;
+        gameData.OnUpdateScore -= this.Data_OnUpdateScore;
+        gameData.OnLevelUp -= this.GameData_Instance_OnLevelUp;
+        gameData.OnSelectEnding -= this.Data_OnSelectEnding;
+        gameData.OnGameClear -= this.GameData_OnGameClear;
+        gameData.OnDisplayAd -= this.GameData_OnDisplayAd;
     }
 
     void OnDestroy()
@@ -124,19 +124,19 @@ public class PlayCtrl : BaseCtrl
 
     void Update()
     {
-        var data_ = GameData.Instance;
-        data_.UpdateLoveItem(Time.deltaTime);
+        var gameData = GameData.Instance;
+        gameData.UpdateLoveItem(Time.deltaTime);
         if (this.loveButton)
         {
-            this.loveButton.enabled = (data_.LoveItem > 0);
+            this.loveButton.enabled = (gameData.LoveItem > 0);
         }
         if (this.loveRecoverTimeText)
         {
             // The recovery timer shows only below 3 items, matching the three gauge sprites.
-            this.loveRecoverTimeText.gameObject.SetActive(data_.LoveItem < 3);
+            this.loveRecoverTimeText.gameObject.SetActive(gameData.LoveItem < 3);
             this.loveRecoverTimeText.text = string.Format(
                 Localization.Get("RECOVER_SECS"),
-                Mathf.CeilToInt(data_.LoveItemRecoverTime));
+                Mathf.CeilToInt(gameData.LoveItemRecoverTime));
         }
         // 取得インターバル
         this.loveItemWatingSecs = this.loveItemWatingSecs - Time.deltaTime;
@@ -145,10 +145,10 @@ public class PlayCtrl : BaseCtrl
             this.loveItemWatingSecs = -1f;
         }
         // ゲージの更新
-        this.loveNumber.gameObject.SetActive(data_.LoveItem > 0);
+        this.loveNumber.gameObject.SetActive(gameData.LoveItem > 0);
         // Items 1, 2 and 3+ map to sprites 0, 1 and 2. With 0 items the index clamps to 0 and the
         // gauge is hidden.
-        this.loveNumber.sprite = this.loveNumbers[Mathf.Clamp(data_.LoveItem - 1, 0, 2)];
+        this.loveNumber.sprite = this.loveNumbers[Mathf.Clamp(gameData.LoveItem - 1, 0, 2)];
         // チュートリアル
         if (GameData.Instance.Level == 0)
         {
@@ -171,11 +171,11 @@ public class PlayCtrl : BaseCtrl
         {
             return;
         }
-        var data_ = GameData.Instance;
-        data_.UpdatePoints();
-        for (int i = 0; i < data_.Points.Length; i++)
+        var gameData = GameData.Instance;
+        gameData.UpdatePoints();
+        for (int i = 0; i < gameData.Points.Length; i++)
         {
-            PointData point = data_.Points[i];
+            PointData point = gameData.Points[i];
             if (point == null)
             {
                 continue;
@@ -204,11 +204,11 @@ public class PlayCtrl : BaseCtrl
                 GameObject newPointObj = Instantiate(this.pointTemplate) as GameObject;
                 newPointObj.SetActive(true);
                 newPointObj.name = string.Format("Point_{0:D4}", point.Id);
-                Transform transform = newPointObj.transform;
+                Transform pointTransform = newPointObj.transform;
                 // worldPositionStays false keeps localPosition and scale relative to pointRoot.
-                transform.SetParent(this.pointRoot.transform, false);
-                transform.localPosition = point.Position;
-                transform.localScale = Vector3.one * this.baseItemScale;
+                pointTransform.SetParent(this.pointRoot.transform, false);
+                pointTransform.localPosition = point.Position;
+                pointTransform.localScale = Vector3.one * this.baseItemScale;
                 // ボタンにイベントを登録
                 Button pointButton = newPointObj.GetComponent<Button>();
                 // point is declared inside the loop, so each listener captures its own id.
@@ -259,8 +259,8 @@ public class PlayCtrl : BaseCtrl
             }, () =>
             {
                 // 移動終了時
-                var data_ = GameData.Instance;
-                data_.CatchPoint(pointId);
+                var gameData = GameData.Instance;
+                gameData.CatchPoint(pointId);
                 pointMap.Remove(pointId);
                 this.runningPoint = false;
             }, false);
@@ -292,11 +292,11 @@ public class PlayCtrl : BaseCtrl
     {
         // Hides every live arrow but leaves tutorialPoint set, so no new arrow is chosen while it
         // lives.
-        foreach (var tuple in this.pointMap.Values)
+        foreach (var point in this.pointMap.Values)
         {
-            if (tuple != null)
+            if (point != null)
             {
-                tuple.GetComponent<Point>().HideArrow();
+                point.GetComponent<Point>().HideArrow();
             }
         }
     }
@@ -331,11 +331,11 @@ public class PlayCtrl : BaseCtrl
     /// </summary>
     void UpdateScoreDisplay()
     {
-        var data_ = GameData.Instance;
-        this.scoreText.text = string.Format("{0} / {1}", data_.TotalScore, data_.TargetScore);
+        var gameData = GameData.Instance;
+        this.scoreText.text = string.Format("{0} / {1}", gameData.TotalScore, gameData.TargetScore);
         // The float casts avoid integer division, which would give 0 until the target is reached;
         // 30 / 120 fills 0.25.
-        this.expImage.fillAmount = (float)data_.TotalScore / (float)data_.TargetScore;
+        this.expImage.fillAmount = (float)gameData.TotalScore / (float)gameData.TargetScore;
     }
 
     /// <summary>
@@ -365,10 +365,10 @@ public class PlayCtrl : BaseCtrl
     void Reload()
     {
         // 背景を更新
-        var position = GameData.Instance.Level;
-        this.UpdateBackground(position);
+        var level = GameData.Instance.Level;
+        this.UpdateBackground(level);
         // 各オブジェクトの状態を更新
-        var path = string.Format("Items/item_{0:D}", position);
+        var path = string.Format("Items/item_{0:D}", level);
         // Set on the template so future clones match, then copied to the points already shown.
         var rawImage = this.pointTemplate.GetComponent<RawImage>();
         rawImage.texture = Resources.Load<Texture2D>(path);

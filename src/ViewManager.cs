@@ -16,15 +16,15 @@ public class ViewManager : MonoBehaviour
 
         // すでにHierarchyにViewオブジェクトが設置されていることから実行時にLoadすることにした
         // ファイル内検索でViewをAddComponentしているロジックを探すのは手間
-        BaseCtrl[] debugCtrls = this.GetComponentsInChildren<BaseCtrl>(true);
-        foreach (BaseCtrl debugCtrl in debugCtrls)
+        BaseCtrl[] ctrls = this.GetComponentsInChildren<BaseCtrl>(true);
+        foreach (BaseCtrl ctrl in ctrls)
         {
             // ViewのnameにViewをつけると『MainView』=『MainView』になるから消す処理を入れる
-            string key = debugCtrl.name.Replace("View", string.Empty);
+            string key = ctrl.name.Replace("View", string.Empty);
             // Add throws if two children map to the same key, so each screen needs a distinct name
             // once "View" is stripped.
-            ctrlMap.Add(key, debugCtrl);
-            debugCtrl.gameObject.SetActive(false);
+            ctrlMap.Add(key, ctrl);
+            ctrl.gameObject.SetActive(false);
         }
     }
 
