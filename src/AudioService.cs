@@ -48,9 +48,8 @@ public class AudioService : MonoBehaviour
     {
         foreach (var item in seItems)
         {
-            string clipName = item.name;
             // The key is the clip's asset name; two clips with the same name make Add throw.
-            map.Add(clipName, item);
+            map.Add(item.name, item);
         }
     }
 }

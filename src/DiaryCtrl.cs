@@ -74,7 +74,7 @@ public class DiaryCtrl : BaseCtrl
 		LoadScenario(next);
 
 		// Seven level-ups count as 100%; later ones are capped by Mathf.Min.
-		float rate = (float)GameData.Instance.LevelUpCount / 7f * 100f;
+		float rate = GameData.Instance.LevelUpCount / 7f * 100f;
 		var text = this.GetBindingObject<Text>("EvolutionProgress");
 		text.text = string.Format("{0} {1}%", Localization.Get("EVOLVE"), Mathf.Min(100, Mathf.FloorToInt(rate)));
 	}
@@ -131,9 +131,7 @@ public class DiaryCtrl : BaseCtrl
 
 			var tempPath = Application.temporaryCachePath + "/" + fileName;
 			System.IO.File.WriteAllBytes(tempPath, www.bytes);
-			p = tempPath;
-
-			path = p;
+			path = tempPath;
 		}
 
 		SocialConnector.SocialConnector.Share(

@@ -71,7 +71,7 @@ public class GameData
     public void UpdatePoints()
     {
         // ポイントの作成
-        bool created = CreatePoint();
+        CreatePoint();
 
         // 存在するポイントの次の行き先を設定
         SetupNextDistinationOfExistsPoint();
@@ -115,8 +115,7 @@ public class GameData
             {
                 points[i] = null;
                 pointCatchCount++;
-                int score = 5;
-                AddScore(score);
+                AddScore(5);
                 // 一定回数ごとに広告表示を通知
                 if (pointCatchCount % Setting.ItemCatchInterstitialCount == 0)
                 {

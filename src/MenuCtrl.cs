@@ -29,9 +29,7 @@ public class MenuCtrl : BaseCtrl
 
 			var tempPath = Application.temporaryCachePath + "/" + fileName;
 			System.IO.File.WriteAllBytes(tempPath, www.bytes);
-			p = tempPath;
-
-			path = p;
+			path = tempPath;
 		}
 
 		SocialConnector.SocialConnector.Share(

@@ -201,7 +201,7 @@ public class PlayCtrl : BaseCtrl
             else
             {
                 // 子要素を複製して、位置をセットして、更新イベント登録
-                GameObject newPointObj = Instantiate(this.pointTemplate) as GameObject;
+                GameObject newPointObj = Instantiate(this.pointTemplate);
                 newPointObj.SetActive(true);
                 newPointObj.name = string.Format("Point_{0:D4}", point.Id);
                 Transform pointTransform = newPointObj.transform;
@@ -259,8 +259,7 @@ public class PlayCtrl : BaseCtrl
             }, () =>
             {
                 // 移動終了時
-                var gameData = GameData.Instance;
-                gameData.CatchPoint(pointId);
+                GameData.Instance.CatchPoint(pointId);
                 pointMap.Remove(pointId);
                 this.runningPoint = false;
             }, false);
@@ -333,9 +332,9 @@ public class PlayCtrl : BaseCtrl
     {
         var gameData = GameData.Instance;
         this.scoreText.text = string.Format("{0} / {1}", gameData.TotalScore, gameData.TargetScore);
-        // The float casts avoid integer division, which would give 0 until the target is reached;
+        // The float cast avoids integer division, which would give 0 until the target is reached;
         // 30 / 120 fills 0.25.
-        this.expImage.fillAmount = (float)gameData.TotalScore / (float)gameData.TargetScore;
+        this.expImage.fillAmount = (float)gameData.TotalScore / gameData.TargetScore;
     }
 
     /// <summary>
@@ -343,15 +342,13 @@ public class PlayCtrl : BaseCtrl
     /// </summary>
     private void ShowScrollScenario(string filename, bool isOpening, string bgFilename, string bgmFilename = null)
     {
-        var viewMgr = ViewManager.Instance;
-        string modalName = "Opening";
         var data = new Dictionary<string, object>{
             {"filename", filename},
             {"target", base.gameObject},
             {"bgFilename", bgFilename},
             {"isOpening", isOpening},
         };
-        viewMgr.LoadModalView(modalName, data);
+        ViewManager.Instance.LoadModalView("Opening", data);
         // The game-clear call passes no BGM, so the current music keeps playing.
         if (bgmFilename != null)
         {
@@ -492,13 +489,11 @@ public class PlayCtrl : BaseCtrl
         }, () =>
         {
             // 日記を開く
-            var viewMgr = ViewManager.Instance;
-            string modalName = "Diary";
             var data = new Dictionary<string, object>{
                 {"scenario", true},
                 {"target", base.gameObject},
             };
-            viewMgr.LoadModalView(modalName, data);
+            ViewManager.Instance.LoadModalView("Diary", data);
         }));
     }
 

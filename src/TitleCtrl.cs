@@ -64,7 +64,7 @@ public class TitleCtrl : BaseCtrl
     {
         var button = this.GetButtonObject("Lang");
         var text = button.GetComponentInChildren<Text>();
-        text.text = Localization.CurrentLanguage.ToString();
+        text.text = Localization.CurrentLanguage;
     }
     #endregion
 }
