@@ -182,8 +182,8 @@ public class Character : MonoBehaviour
         var level = gameData.Level;
         var basePath = string.Format("Characters/c{0:D}_", level);
 
-        // The first animation step comes 0.75 s after a reload.
-        updateFrame = 0.75f;
+        // The first animation step comes one animation interval after a reload.
+        updateFrame = Setting.CharacterAnimationSecs;
 
         // IMPORTANT: ScrollViewで表示している場合、Refreshを行うと子の状態が不正になるため表示を切る
         rawImage.texture = null;

@@ -29,7 +29,7 @@ public class GameData
     private int pointCatchCount;    // ポイントを獲得した数
 
     // ポイント情報
-    private PointData[] points = new PointData[8];
+    private PointData[] points = new PointData[Setting.MaxPoints];
 
     public static GameData Instance
     {
@@ -52,7 +52,7 @@ public class GameData
 
         // The recover timer is set before LoadData, so offline recovery in UpdateLoveItem counts
         // the time away down from a full 180 seconds.
-        this.LoveItemRecoverTime = 180f;
+        this.LoveItemRecoverTime = Setting.LoveItemRecoverSeconds;
         LoadData();
     }
 
@@ -84,20 +84,20 @@ public class GameData
 	public void UpdateLoveItem(float time)
 	{
 		// A full stock leaves the recover timer untouched.
-		if (LoveItem >= 3) return;
+		if (LoveItem >= Setting.LoveItemMax) return;
 		while(time > 0)
 		{
 			this.LoveItemRecoverTime -= time;
 			if (this.LoveItemRecoverTime <= 0)
 			{
-				LoveItemRecoverTime = 180f;
-				LoveItem = Mathf.Min(this.LoveItem + 1, 3);
-				if (LoveItem >= 3)
+				LoveItemRecoverTime = Setting.LoveItemRecoverSeconds;
+				LoveItem = Mathf.Min(this.LoveItem + 1, Setting.LoveItemMax);
+				if (LoveItem >= Setting.LoveItemMax)
 				{
 					break;
 				}
 			}
-			time -= 180f;
+			time -= Setting.LoveItemRecoverSeconds;
 		}
 	}
 
@@ -115,7 +115,7 @@ public class GameData
             {
                 points[i] = null;
                 pointCatchCount++;
-                AddScore(5);
+                AddScore(Setting.PointAddScore);
                 // 一定回数ごとに広告表示を通知
                 if (pointCatchCount % Setting.ItemCatchInterstitialCount == 0)
                 {
@@ -135,7 +135,7 @@ public class GameData
 		if (LoveItem > 0)
 		{
 			LoveItem--;
-			AddScore(10);
+			AddScore(Setting.LoveItemAddScore);
 			return true;
 		}
 		return false;
@@ -148,7 +148,7 @@ public class GameData
     {
 		IsOpening = PlayerPrefs.GetInt(PP_OPENING, 0) == 1;
 		TotalScore = PlayerPrefs.GetInt(PP_TOTAL_SCORE, 0);
-		LoveItem = PlayerPrefs.GetInt(PP_LOVE_COUNT, 3);
+		LoveItem = PlayerPrefs.GetInt(PP_LOVE_COUNT, Setting.LoveItemMax);
 		Level = PlayerPrefs.GetInt(PP_LEVEL);
 		LevelUpCount = PlayerPrefs.GetInt(PP_LEVELUP_COUNT);
 
@@ -157,7 +157,7 @@ public class GameData
         int count = PlayerPrefs.GetInt(PP_POINT_COUNT, 0);
         long sec = CalcProcessSecondsFromLast();
 		// Integer seconds are divided as float and rounded, so 12 seconds gives 2 and 13 gives 3.
-		int append = Mathf.RoundToInt(sec / (5f));
+		int append = Mathf.RoundToInt(sec / Setting.UpdateObjectSecs);
         count = Mathf.Min(count + append, points.Length);
         // On resume the points still held are part of the saved count.
         foreach (PointData p in points)
@@ -247,7 +247,7 @@ public class GameData
         TotalScore = 0;
 		LevelUpCount++;
 		// ゲーム終了フラグ
-		if (Level > 6)
+		if (Level > Setting.LastLevel)
 		{
 			OnGameClear.Invoke();
 			return;

@@ -40,7 +40,7 @@ public class OpeningCtrl : BaseCtrl
 
 		// The text rises at 128 units per second, starting at minus the viewport height so it
 		// enters from the bottom.
-		scrollOffset += Time.deltaTime * 128f;
+		scrollOffset += Time.deltaTime * Setting.OpeningSpeed;
 		content.rectTransform.anchoredPosition = new Vector2(0, scrollOffset);
 		contentHeight = content.rectTransform.rect.height;
 		// Scrolling ends once the bottom edge has moved past, which is when the offset reaches the

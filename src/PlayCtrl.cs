@@ -133,7 +133,7 @@ public class PlayCtrl : BaseCtrl
         if (this.loveRecoverTimeText)
         {
             // The recovery timer shows only below 3 items, matching the three gauge sprites.
-            this.loveRecoverTimeText.gameObject.SetActive(gameData.LoveItem < 3);
+            this.loveRecoverTimeText.gameObject.SetActive(gameData.LoveItem < Setting.LoveItemMax);
             this.loveRecoverTimeText.text = string.Format(
                 Localization.Get("RECOVER_SECS"),
                 Mathf.CeilToInt(gameData.LoveItemRecoverTime));
@@ -407,20 +407,20 @@ public class PlayCtrl : BaseCtrl
         // Blinking starts only after the walk to the centre ends.
         yield return new WaitWhile(() => movingChara);
         // シルエットが光って黒が発生
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Setting.LevelUpFlashCount; i++)
         {
             this.character.SetVisible(false);
-            yield return new WaitForSeconds(0.3f);
+            yield return new WaitForSeconds(Setting.LevelUpFlashTime);
             this.character.SetVisible(true);
-            yield return new WaitForSeconds(0.3f);
+            yield return new WaitForSeconds(Setting.LevelUpFlashTime);
         }
         this.character.SetVisible(false);
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(Setting.LevelUpFlashTimeLast);
         this.character.SetVisible(true);
         // スパーク
         charaChangeFinishAction();
         // パターン数分Waitする
-        yield return new WaitForSeconds(1.5f);
+        yield return new WaitForSeconds(Setting.LevelUpCharaChangeFinishWaitingTime);
 
         // Cleared before the finish action opens the diary.
         this.runningEvent = false;
@@ -500,7 +500,7 @@ public class PlayCtrl : BaseCtrl
     void GameData_Instance_OnLevelUp(int newLevel)
     {
         // レベルが上限以上ならエンディングへ
-        if (newLevel > 6)
+        if (newLevel > Setting.LastLevel)
         {
             ViewManager.Instance.LoadModalView("Ending");
         }

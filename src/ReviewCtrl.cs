@@ -7,7 +7,7 @@ public class ReviewCtrl : BaseCtrl
     void OnYesClick()
     {
         // Opens the store page only; the modal stays open and no sound plays.
-        Application.OpenURL("https://play.google.com/store/apps/details?id=com.dorlavo.cat&hl=ja");
+        Application.OpenURL(Setting.ReviewUrl);
     }
 
     void OnNoClick()
