@@ -7,12 +7,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, driven as a player does.
+/// One test for each thing the game does, driven as a player does it.
 /// </summary>
 public class JobTests : SceneTest
 {
     [Fact]
-    public void J01_Start()
+    public void StartShowsTitleInDeviceLanguage()
     {
         foreach (var lang in new[] { "ja_JP.UTF-8:Japanese", "en_US.UTF-8:English", "fr_FR.UTF-8:Japanese" })
         {
@@ -26,7 +26,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J02_TitleStartsPlaying()
+    public void TitleStartsPlaying()
     {
         Assert.True(Click("TitleView/Button_Screen"));
         Assert.True(Shown("PlayView"));
@@ -34,7 +34,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J03_TitleLanguage()
+    public void TitleLanguage()
     {
         Click("TitleView/Button_Lang");
         Assert.Equal("English", TextOf("TitleView/Button_Lang/Text"));
@@ -50,7 +50,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J04_TitleReset()
+    public void TitleReset()
     {
         PlayerPrefs.SetInt("PP_TOTAL_SCORE", 30);
         PlayerPrefs.SetInt("PP_OPENING", 1);
@@ -69,7 +69,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J05_TitleAds()
+    public void TitleAds()
     {
         Click("TitleView/Button_Ad");
         Assert.Contains("Ad shown: InterstitialAd", Output);
@@ -85,7 +85,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J06_Opening()
+    public void Opening()
     {
         Click("TitleView/Button_Screen");
         Wait(0.1f);
@@ -109,7 +109,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J07_PointsAndWandering()
+    public void PointsAndWandering()
     {
         Play();
         Assert.Single(Points());
@@ -141,7 +141,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J08_CatchPoint()
+    public void CatchPoint()
     {
         Play();
         Wait(5f);
@@ -161,7 +161,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J09_LoveItem()
+    public void LoveItem()
     {
         Play();
         Assert.Equal("love_3", SpriteOf("PlayView/{LoveNumber}"));
@@ -193,7 +193,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J10_LevelUp()
+    public void LevelUp()
     {
         PlayFrom(0, 45);
         CatchOne();
@@ -218,7 +218,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J11_Tutorial()
+    public void Tutorial()
     {
         PlayFrom(0, 45);
         Wait(5f);
@@ -230,7 +230,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J12_ChooseEnding()
+    public void ChooseEnding()
     {
         PlayFrom(6, 655);
         CatchOne();
@@ -247,7 +247,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J13_GameClear()
+    public void GameClear()
     {
         PlayerPrefs.SetInt("PP_LEVEL_7", 1);
         PlayFrom(7, 1195);
@@ -270,7 +270,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J14_Menu()
+    public void Menu()
     {
         Play();
         var opens = new[] { "Button_Diary:DiaryView", "Button_Help:HelpView", "Button_Term:TermView", "Button_Ending:EndingSelectView" };
@@ -302,7 +302,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J15_Diary()
+    public void Diary()
     {
         PlayerPrefs.SetInt("PP_LEVEL_1", 1);
         PlayerPrefs.SetInt("PP_LEVEL_2", 1);
@@ -331,7 +331,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J16_EndingList()
+    public void EndingList()
     {
         PlayerPrefs.SetInt("PP_LEVEL_8", 1);
         PlayFrom(3, 0);
@@ -356,7 +356,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J17_Help()
+    public void Help()
     {
         Play();
         Click("PlayView/Button_Menu");
@@ -388,7 +388,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J18_Terms()
+    public void Terms()
     {
         Play();
         Click("PlayView/Button_Menu");
@@ -399,7 +399,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J19_Review()
+    public void Review()
     {
         Play();
         Click("PlayView/Button_Review");
@@ -416,7 +416,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J20_ScenarioView()
+    public void ScenarioView()
     {
         PlayFrom(4, 0);
         ViewManager.Instance.LoadModalView("Scenario");
@@ -427,7 +427,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J21_SaveResumeOffline()
+    public void SaveResumeOffline()
     {
         Play();
         Wait(10.5f);
@@ -454,7 +454,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J22_Music()
+    public void Music()
     {
         GameSystem.Instance.PlayBgm("bgm_3");
         Wait(0.1f);
@@ -470,7 +470,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J23_SoundEffects()
+    public void SoundEffects()
     {
         var audio = GameSystem.Instance.GetService<AudioService>();
         foreach (var name in new[] { "se_item", "se_love", "missing", "se_button", "se_levelup_effect" })
@@ -485,7 +485,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J24_AdsAtStart()
+    public void AdsAtStart()
     {
         Assert.Contains("Banner_OnAdLoaded", Output);
         Assert.Contains("Interstitial_OnAdLoaded", Output);
@@ -501,7 +501,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J25_CatchPacing()
+    public void CatchPacing()
     {
         PlayerPrefs.SetInt("PP_POINT_COUNT", 8);
         PlayFrom(3, 0);
