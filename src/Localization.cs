@@ -73,7 +73,7 @@ public class Localization : MonoBehaviour
 
             // One pair per line, split at the first comma; a line with no comma throws on keys[1],
             // and a repeated key throws on Add.
-            var keys = line.Split (new char[] { ',' }, 2);	// 左項がキー、右項が值
+            var keys = line.Split (new char[] { ',' }, 2);	// 左項がキー、右項が値
             keywordMap.Add(keys[0], keys[1]);
         }
     }

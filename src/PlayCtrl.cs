@@ -18,7 +18,7 @@ public class PlayCtrl : BaseCtrl
     /// Kept so the previous background can be unloaded, and so its name can be compared to skip
     /// reloading the same stage.
     /// </summary>
-    Object backgroundObject; // 背景オブジエクト
+    Object backgroundObject; // 背景オブジェクト
     RawImage backgroundRawImage; // 背景生画像
     Image expImage;
     Image loveNumber;
@@ -438,7 +438,7 @@ public class PlayCtrl : BaseCtrl
 
     #region 愛情アイテムを使用
     /// <summary>
-    /// 愛情アイテムのクイクク
+    /// 愛情アイテムのクリック
     /// </summary>
     void OnLoveClick()
     {
@@ -525,7 +525,7 @@ public class PlayCtrl : BaseCtrl
 
     void GameData_OnGameClear()
     {
-        // エンディングモータ~を見せる
+        // エンディングを見せる
         Debug.Log("Game clear");
         // Level 7 gives "scenario_7_ending" and "bg_7_ending".
         string file = string.Format("scenario_{0}_ending", GameData.Instance.Level);
